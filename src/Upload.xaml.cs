@@ -138,9 +138,9 @@ namespace VideoGif
             iyear = System.DateTime.Now.Year;
             iday = System.DateTime.Now.Day;
             _strFileName = iyear.ToString() + imonth.ToString() + iday.ToString() + ihour.ToString() + imin.ToString() + isec.ToString() + imillisec.ToString();
-            FindWord(rand.Next(1, 10));
-            FindWord(rand.Next(1, 10));
-            FindWord(rand.Next(1, 10));
+            FindWord(rand.Next(1, 11));
+            FindWord(rand.Next(1, 11));
+            FindWord(rand.Next(1, 11));
             if (_strFinalName.Length > 0)
             {
                 _strFileName = _strFileName + "-" + _strFinalName + ".gif";
