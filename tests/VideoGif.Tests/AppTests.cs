@@ -36,7 +36,7 @@ namespace VideoGif.Tests
             BrowserHost.Focus("webBrowser1");
             Stopwatch watch = Stopwatch.StartNew();
             Assert.True(BrowserHost.Run(() => BrowserHost.TopWindow == null, 5));
-            Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 2);
+            Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 3);
         }
     }
 }

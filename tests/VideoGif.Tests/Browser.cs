@@ -97,7 +97,7 @@ namespace VideoGif.Tests
         }
 
         // Data.txt as Login stores it; null deletes it.
-        public static string Login(string text)
+        public static void Login(string text)
         {
             using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
             {
@@ -110,7 +110,6 @@ namespace VideoGif.Tests
                     }
                 }
             }
-            return text;
         }
 
         public static string StoredLogin()
