@@ -46,10 +46,10 @@ namespace VideoGif
             {     
                 StreamReader reader = new StreamReader(e.Result);     
                 str = reader.ReadToEnd();
+                reader.Close();
                 if (str == "success")     
                 {
                     string strUserName = txtUser.Text;
-                    string strUserPassword = txtPass.Password;
                     
                     _bIsNeedResetLogin = false;
                     base.DialogResult = true;
@@ -64,7 +64,7 @@ namespace VideoGif
                         {
                             using (StreamWriter writer = new StreamWriter(stream))
                             {
-                                string strValue = "UserName:" + strUserName + ";" + "Password:" + strUserPassword + ";";
+                                string strValue = "UserName:" + strUserName + ";" + "Password:" + ";";
                                 writer.WriteLine(strValue);
                                 writer.Close();
                                 iso.Dispose();
@@ -82,6 +82,10 @@ namespace VideoGif
                     base.DialogResult = false;
                 }
             }     
+            else
+            {
+                MessageBox.Show((Application.Current as App).strbinding.strError);
+            }
         }     
 
 		private void OKButton_Click(object sender, RoutedEventArgs e)

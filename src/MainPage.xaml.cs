@@ -84,7 +84,7 @@ namespace VideoGif
             new Upload(Environment.TickCount, stream, txtFileName.Text, _strUserName, _strPassword).Show();
         }
 
-        // The login that Login stores in Data.txt as "UserName:U;Password:P;".
+        // The login that Login stores in Data.txt as "UserName:U;Password:;" (no password is kept).
         private bool ReadLogin()
         {
             using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())

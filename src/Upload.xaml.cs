@@ -85,11 +85,18 @@ namespace VideoGif
 
         {
             UriBuilder uriBuilder = new UriBuilder("http://www.gallery.example/social-galleries/index.php/uploader/" + _strUserName + "/?");
-            uriBuilder.Query = string.Format("filename={0}", fileName);
+            uriBuilder.Query = string.Format("filename={0}", Uri.EscapeDataString(fileName));
 
             WebClient client1 = new WebClient();
             client1.OpenWriteCompleted += (sender, e) =>
             {
+                if (e.Error != null)
+                {
+                    data.Close();
+                    _Progressbartimer.Stop();
+                    MessageBox.Show((Application.Current as App).strbinding.strError);
+                    return;
+                }
                 PushData(data, e.Result);
                 e.Result.Close();
                 data.Close();
@@ -104,6 +111,12 @@ namespace VideoGif
         private void c_WriteStreamClosed(object sender, WriteStreamClosedEventArgs args)
         {
             ((WebClient)sender).CancelAsync();
+            if (args.Error != null)
+            {
+                _Progressbartimer.Stop();
+                MessageBox.Show((Application.Current as App).strbinding.strError);
+                return;
+            }
 
             this.stackPanel1.Visibility = Visibility.Visible;
             _ProBarCurValue = progressBar1.Maximum;

@@ -72,7 +72,7 @@ namespace System.Net
                 if (CanRead)
                 {
                     _client.Send(_http.PostAsync(_address, new ByteArrayContent(ToArray()), _client._cancel.Token),
-                        (result, error) => _client.WriteStreamClosed?.Invoke(_client, new WriteStreamClosedEventArgs()));
+                        (result, error) => _client.WriteStreamClosed?.Invoke(_client, new WriteStreamClosedEventArgs(error)));
                 }
                 base.Dispose(disposing);
             }
@@ -107,5 +107,11 @@ namespace System.Net
 
     public class WriteStreamClosedEventArgs : EventArgs
     {
+        internal WriteStreamClosedEventArgs(Exception error)
+        {
+            Error = error;
+        }
+
+        public Exception Error { get; private set; }
     }
 }

@@ -29,7 +29,7 @@ namespace VideoGif.Tests
             Assert.InRange(output.IndexOf("MessageBox: " + Browser.Strings.strUserNameError), 0, output.IndexOf("MessageBox: " + Browser.Strings.strUserPasswordError));
             Assert.InRange(output.IndexOf("MessageBox: " + Browser.Strings.strUserPasswordError), 0, output.IndexOf("MessageBox: " + Browser.Strings.strLoginSuccess));
             Assert.Contains("Closed: " + Browser.Strings.strLogin + " True", output);
-            Assert.Equal("UserName:demo;Password:secret;", Browser.StoredLogin());
+            Assert.Equal("UserName:demo;Password:;", Browser.StoredLogin());
         }
 
         [Fact]
@@ -66,6 +66,19 @@ namespace VideoGif.Tests
             BrowserHost.Click("button1");
             Assert.True(Browser.Printed("Navigate: " + address + " _blank"));
             Assert.Contains("Closed: " + Browser.Strings.strUpload + " True", Browser.Output);
+        }
+
+        [Fact]
+        public void Upload_ThatTheGalleryFailsToStore_ShowsTheError_AndNoGalleryLink()
+        {
+            File.WriteAllText(Path.Combine(Browser.Store, "ghost"), "a file where the user's folder goes");
+            Browser.Login("UserName:ghost;Password:;");
+            Browser.Start();
+            Browser.Publish(Browser.Png(8, 8, Color.Green));
+
+            Assert.True(Browser.Printed("MessageBox: " + Browser.Strings.strError));
+            Assert.False(((Button)BrowserHost.Find("button1")).IsEnabled);
+            Assert.Equal("", ((TextBox)BrowserHost.Find("textBox1")).Text);
         }
     }
 }
