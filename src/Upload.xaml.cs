@@ -25,7 +25,7 @@ namespace VideoGif
         public Upload(int irand, System.IO.Stream stream, string strFinalName, string strUserName, string strPassword)
         {
             InitializeComponent();
-            this.Title = ((Application.Current) as App).strbinding.strUpload;
+            this.Title = (Application.Current as App).strbinding.strUpload;
             _Progressbartimer.Interval = new TimeSpan(0, 0, 0, 0, 300);
             _Progressbartimer.Tick += new EventHandler(_Progressbartimer_Tick);
 
@@ -166,8 +166,7 @@ namespace VideoGif
 
         private void FindWord(int iIndex)
         {
-            int i1 = iIndex;
-            switch (i1)
+            switch (iIndex)
             {
                 case 1:
                     _strFileName = _strFileName + "a";
