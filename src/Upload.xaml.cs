@@ -122,8 +122,8 @@ namespace VideoGif
             _ProBarCurValue = progressBar1.Maximum;
             progressBar1.Value = _ProBarCurValue;
 
-            string strUserName = "http://www.gallery.example/social-galleries/index.php/" + _strUserName;
-            textBox1.Text = strUserName;
+            string strUserURL = "http://www.gallery.example/social-galleries/index.php/" + _strUserName;
+            textBox1.Text = strUserURL;
             button1.IsEnabled = true;
         }
 
